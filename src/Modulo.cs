@@ -1,0 +1,22 @@
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.Hosting;
+using Dalrazo.Inyecciones.Configuraciones;
+using Dalrazo.Inyecciones.Modelos;
+using Dalrazo.Integraciones.Repositorios.Contextos;
+using Dalrazo.Integraciones.Servicios;
+
+namespace Dalrazo.Salesforce.Api.CasosDeUso;
+
+public class Modulo : IModulo
+{
+    public void ConfiguraServicios(ProveedorDeOpcionesDeInyeccion p_opciones, IConfiguration p_configuracion, string p_entorno)
+    {
+        p_opciones.EF().Incluye<Contexto>();
+
+        p_opciones.Servicios().IncluyeScoped<IIntegrador, Integrador>();
+        p_opciones.Servicios().IncluyeScoped<Dalrazo.Integraciones.Repositorios.IRepositorioIntegraciones, Dalrazo.Integraciones.Repositorios.RepositorioIntegraciones>();
+    }
+
+    public void ConfiguraAplicacion(ProveedorDeOpcionesDeConfiguracion p_opciones, IHostEnvironment p_entorno)
+    { }
+}
