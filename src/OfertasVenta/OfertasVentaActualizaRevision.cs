@@ -59,7 +59,7 @@ public class OfertasVentaActualizaRevision : IOfertasVentaActualizaRevision
                     p_n_revision,
                     IRepositorioDeOfertasVenta.Permite.ActualizaRevision);
 
-            if (verificacionOferta != IRepositorioDeOfertasVenta.VerificacionOferta.NoEsUltimaRevision)
+            if (verificacionOferta != IRepositorioDeOfertasVenta.VerificacionOferta.Ok)
             {
                 switch (verificacionOferta)
                 {

@@ -43,7 +43,7 @@ public class OfertasVentaDameFicha : IOfertasVentaDameFicha
                 switch (verificacionOferta)
                 {
                     case IRepositorioDeOfertasVenta.VerificacionOferta.NoExiste:
-                        throw new NoExisteException(OfertasVentaDameRevision.Revision);
+                        throw new NoExisteException(Recursos.OfertasVenta.OfertasVentaDameRevision.Revision);
 
                     default:
                         throw new NotSupportedException();

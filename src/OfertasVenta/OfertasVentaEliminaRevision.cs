@@ -39,7 +39,7 @@ namespace Dalrazo.Salesforce.Api.CasosDeUso.OfertasVenta
         switch (repositorioDeOfertasventa.VerificaUltimaRevision(p_empgrupo_cod, p_emp_cod, p_ggofetip_cod, p_n_ofe, p_n_revision, IRepositorioDeOfertasVenta.Permite.Lectura))
         {
           case Repositorios.Abstracciones.IRepositorioDeOfertasVenta.VerificacionOferta.NoExisteOferta: throw new NoExisteException();
-          case Repositorios.Abstracciones.IRepositorioDeOfertasVenta.VerificacionOferta.NoPermite: break;
+          case Repositorios.Abstracciones.IRepositorioDeOfertasVenta.VerificacionOferta.Ok: break;
           default: throw new NotSupportedException();
         }
 

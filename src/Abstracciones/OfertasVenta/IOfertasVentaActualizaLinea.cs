@@ -1,0 +1,9 @@
+using Dalrazo.Jsons.Modelos;
+
+namespace Dalrazo.Salesforce.Api.CasosDeUso.Abstracciones.OfertasVenta;
+
+/// <summary>Actualiza una línea de un capítulo de una revisión de una oferta de venta.</summary>
+public interface IOfertasVentaActualizaLinea
+{
+    void Ejecuta(string p_empgrupo_cod, string p_emp_cod, string p_ggofetip_cod, int p_n_ofe, int p_n_revision, int p_capitulo, int p_n_lin, JsonPatchOperacion[] p_peticion);
+}

@@ -1,0 +1,9 @@
+using Dalrazo.Jsons.Modelos;
+
+namespace Dalrazo.Salesforce.Api.CasosDeUso.Abstracciones.OfertasVenta;
+
+/// <summary>Actualiza la última revisión de una oferta de venta.</summary>
+public interface IOfertasVentaActualizaRevision
+{
+    void Ejecuta(string p_empgrupo_cod, string p_emp_cod, string p_ggofetip_cod, int p_n_ofe, int p_n_revision, JsonPatchOperacion[] p_peticion);
+}
