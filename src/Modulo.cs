@@ -15,6 +15,7 @@ public class Modulo : IModulo
 
         p_opciones.Servicios().IncluyeScoped<IIntegrador, Integrador>();
         p_opciones.Servicios().IncluyeScoped<Dalrazo.Integraciones.Repositorios.IRepositorioIntegraciones, Dalrazo.Integraciones.Repositorios.RepositorioIntegraciones>();
+        p_opciones.Servicios().IncluyeOpciones<Dalrazo.Salesforce.Api.Integraciones.Configuracion.OpcionesSalesforce>(p_configuracion.GetSection("Salesforce"));
     }
 
     public void ConfiguraAplicacion(ProveedorDeOpcionesDeConfiguracion p_opciones, IHostEnvironment p_entorno)
