@@ -143,3 +143,39 @@ create table if not exists ggofe (
   primary key (empgrupo_cod, emp_cod, ggofetip_cod, n_ofe, n_revision)
 );
 
+create table if not exists ggofecap (
+  empgrupo_cod text,
+  emp_cod text,
+  ggofetip_cod text,
+  n_ofe integer,
+  n_revision integer,
+  orden integer,
+  descrip text,
+  primary key (empgrupo_cod, emp_cod, ggofetip_cod, n_ofe, n_revision, orden),
+  foreign key (empgrupo_cod, emp_cod, ggofetip_cod, n_ofe, n_revision) references ggofe on delete cascade
+);
+
+create table if not exists ggofelin (
+  empgrupo_cod text,
+  emp_cod text,
+  ggofetip_cod text,
+  n_ofe integer,
+  n_revision integer,
+  orden integer,
+  n_lin integer,
+  sf_ggofelin text,
+  gaart_cod text,
+  descrip text,
+  gaalmnom_cod text,
+  c_uni1 numeric not null,
+  pr_precio numeric,
+  pj_dtomed numeric,
+  i_brutoemp numeric,
+  i_netoext numeric,
+  obser text,
+  f_entrprev timestamp,
+  ggofelcla jsonb,
+  ggofelobs jsonb,
+  primary key (empgrupo_cod, emp_cod, ggofetip_cod, n_ofe, n_revision, orden, n_lin),
+  foreign key (empgrupo_cod, emp_cod, ggofetip_cod, n_ofe, n_revision, orden) references ggofecap on delete cascade
+);
