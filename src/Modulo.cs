@@ -17,6 +17,7 @@ public class Modulo : IModulo
         p_opciones.Servicios().IncluyeScoped<Dalrazo.Integraciones.Repositorios.IRepositorioIntegraciones, Dalrazo.Integraciones.Repositorios.RepositorioIntegraciones>();
         p_opciones.Servicios().IncluyeScoped<Dalrazo.Salesforce.Api.Repositorios.Abstracciones.IRepositorioDeClientes, Dalrazo.Salesforce.Api.Repositorios.RepositorioDeClientes>();
         p_opciones.Servicios().IncluyeScoped<Dalrazo.Salesforce.Api.Repositorios.Abstracciones.IRepositorioDeValidaciones, Dalrazo.Salesforce.Api.Repositorios.RepositorioDeValidaciones>();
+        p_opciones.Servicios().IncluyeScoped<Dalrazo.Salesforce.Api.Repositorios.Abstracciones.IRepositorioDeProveedores, Dalrazo.Salesforce.Api.Repositorios.RepositorioDeProveedores>();
         p_opciones.Servicios().IncluyeScoped<Dalrazo.Salesforce.Api.Repositorios.Abstracciones.IRepositorioDeOfertasVenta, Dalrazo.Salesforce.Api.Repositorios.RepositorioDeOfertasVenta>();
         p_opciones.Servicios().IncluyeScoped<Dalrazo.Salesforce.Api.Repositorios.Abstracciones.IRepositorioDeRsocial, Dalrazo.Salesforce.Api.Repositorios.RepositorioDeRsocial>();
         p_opciones.Servicios().IncluyeOpciones<Dalrazo.Salesforce.Api.Integraciones.Configuracion.OpcionesSalesforce>(p_configuracion.GetSection("Salesforce"));

@@ -14,6 +14,8 @@ public abstract class RepositorioDeGgclipr(UnidadDeTrabajo p_unidadDeTrabajo, st
     private const string Clave = "empgrupo_cod = @p_empgrupo_cod and ggclipr_cod = @p_ggclipr_cod";
     private const string ClaveContacto = Clave + " and contactip_cod = @p_contactip_cod and nombre = @p_nombre";
     private const string ClaveDireccion = Clave + " and tipo = @p_tipo";
+    // La fila de ggclipr del código, si es de este clipr: un código de cliente no es de proveedor ni al revés.
+    private const string DelClipr = "select 1 from ggclipr where " + Clave + " and clipr = @p_clipr";
     private const string Ficha = "select * from ggclipr left join rsocial using (rsocial_cod)";
     // El tipo guardado se lee como el nombre del valor de su enumerado (v_codigos y v_nombres, en el mismo orden).
     private static readonly string SelectDireccion = $"select {Direcciones.Columnas}, (@v_nombres::text[])[array_position(@v_codigos::text[], tipo)] as tipo from rsocdir";
@@ -21,7 +23,7 @@ public abstract class RepositorioDeGgclipr(UnidadDeTrabajo p_unidadDeTrabajo, st
     private readonly string[] nombres = [.. p_tipos.Values.Select(t => t.ToString())];
 
     protected bool Verifica(string p_empgrupo_cod, int p_ggclipr_cod) =>
-        Existe($"select 1 from ggclipr where {Clave} and clipr = @p_clipr", new { p_empgrupo_cod, p_ggclipr_cod, p_clipr });
+        Existe(DelClipr, new { p_empgrupo_cod, p_ggclipr_cod, p_clipr });
 
     protected bool VerificaTipoContacto(string p_contactip_cod) =>
         Existe("select 1 from contactip where contactip_cod = @p_contactip_cod", new { p_contactip_cod });
@@ -71,7 +73,7 @@ public abstract class RepositorioDeGgclipr(UnidadDeTrabajo p_unidadDeTrabajo, st
         Dame<T>($"select * from ggclicont where {ClaveContacto}", new { p_empgrupo_cod, p_ggclipr_cod, p_contactip_cod, p_nombre }).FirstOrDefault();
 
     protected T[] DameContactos<T>(string p_empgrupo_cod, int p_ggclipr_cod, Condicion p_filtros, Ordenacion p_orden, int? p_pagina, int? p_elementos) =>
-        Lista<T>("select * from ggclicont", Clave, new { p_empgrupo_cod, p_ggclipr_cod }, CamposContacto, p_filtros, p_orden, "contactip_cod, nombre", p_pagina, p_elementos);
+        Lista<T>("select * from ggclicont", $"{Clave} and exists ({DelClipr})", new { p_empgrupo_cod, p_ggclipr_cod, p_clipr }, CamposContacto, p_filtros, p_orden, "contactip_cod, nombre", p_pagina, p_elementos);
 
     // Direcciones: p_tipo es el código guardado del tipo. Las firmas son también las mismas en los dos contratos.
     public string CreaDireccion(string p_empgrupo_cod, string p_emp_cod, int p_ggclipr_cod, string p_tipo, string p_rscodir_nom, string p_dir, string p_cod_postal, string p_iso_cod, string p_provi_cod, string p_poblac_cod, string p_poblac_nom, string p_telefonos, string p_telefax, string p_e_mail, string p_ggmenvio_cod) =>
@@ -94,5 +96,5 @@ public abstract class RepositorioDeGgclipr(UnidadDeTrabajo p_unidadDeTrabajo, st
             new { p_empgrupo_cod, p_ggclipr_cod, p_tipo = p_tipos.First(t => t.Value.Equals(p_tipo)).Key, v_codigos = codigos, v_nombres = nombres }).FirstOrDefault();
 
     protected T[] DameDirecciones<T>(string p_empgrupo_cod, int p_ggclipr_cod, Condicion p_filtros, Ordenacion p_orden, int? p_pagina, int? p_elementos) =>
-        Lista<T>(SelectDireccion, Clave, new { p_empgrupo_cod, p_ggclipr_cod, v_codigos = codigos, v_nombres = nombres }, Direcciones.Campos, p_filtros, p_orden, "rsocdir_cod", p_pagina, p_elementos);
+        Lista<T>(SelectDireccion, $"{Clave} and exists ({DelClipr})", new { p_empgrupo_cod, p_ggclipr_cod, p_clipr, v_codigos = codigos, v_nombres = nombres }, Direcciones.Campos, p_filtros, p_orden, "rsocdir_cod", p_pagina, p_elementos);
 }
