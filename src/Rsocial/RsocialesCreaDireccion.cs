@@ -29,6 +29,9 @@ public class RsocialesCreaDireccion : IRsocialesCreaDireccion
                 case IRepositorioDeRsocial.VerificacionRsocial.Existe:
                     break;
  
+                case IRepositorioDeRsocial.VerificacionRsocial.NoPermitido:
+                    throw new NoPermitidoException();
+
                 case IRepositorioDeRsocial.VerificacionRsocial.NoExiste:
                     throw new NoExisteException();
                 default:
