@@ -168,7 +168,7 @@ public class ProveedoresPruebas(BaseDeDatos p_bd)
         string v_sf = Guid.NewGuid().ToString();
         Proveedor("Primero", v_sf);
         Assert.Throws<NoExisteException>(() => Proveedor("Nunca", null, "E9"));
-        Assert.Throws<NoExisteException>(() => Proveedor("Nunca", v_sf));
+        Assert.Throws<ParametrosIncorrectosException>(() => Proveedor("Nunca", v_sf));
         Assert.Equal(0L, p_bd.Valor("select count(*) from ggclipr where ggclipr_nom = 'Nunca'"));
     }
 }
