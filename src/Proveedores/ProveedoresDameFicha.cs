@@ -2,7 +2,6 @@ using Dalrazo.Bd.Servicios;
 using Dalrazo.CasosDeUso.Atributos;
 using Dalrazo.CasosDeUso.Excepciones;
 using Dalrazo.Salesforce.Api.CasosDeUso.Abstracciones.Proveedores;
-using Dalrazo.Salesforce.Api.CasosDeUso.Recursos.Clientes;
 using Dalrazo.Salesforce.Api.Repositorios.Abstracciones;
 
 namespace Dalrazo.Salesforce.Api.CasosDeUso.Proveedores;
@@ -31,7 +30,7 @@ public class ProveedoresDameFicha : IProveedoresDameFicha
             if (verificacionProveedores != IRepositorioDeProveedores.VerificacionDatos.Correcto)
                 throw verificacionProveedores switch
                 {
-                    IRepositorioDeProveedores.VerificacionDatos.NoExisteProveedor => new NoExisteException(ClientesActualizaContacto.Cliente),
+                    IRepositorioDeProveedores.VerificacionDatos.NoExisteProveedor => new NoExisteException(Recursos.Proveedores.ProveedoresActualizaContacto.Proveedor),
                     _ => new NotSupportedException()
                 };
 
