@@ -46,7 +46,7 @@ public class OfertasVentaActualizaDireccion : IOfertasVentaActualizaDireccion
                     _ => new NotSupportedException()
                 };
 
-            repositorio.ActualizaDirecion(p_empgrupo_cod, p_emp_cod, p_ggofetip_cod, p_n_ofe, p_n_revision, p_tipo.ValorEnum(), p_peticion);
+            repositorio.ActualizaDireccion(p_empgrupo_cod, p_emp_cod, p_ggofetip_cod, p_n_ofe, p_n_revision, p_tipo.ValorEnum(), p_peticion);
         });
     }
 }

@@ -63,7 +63,7 @@ public class RepositorioDeOfertasVenta(UnidadDeTrabajo p_unidadDeTrabajo) : Repo
         Actualiza("ggofe", CamposRevision, p_peticion, DeRevision, new { p_empgrupo_cod, p_emp_cod, p_ggofetip_cod, p_n_ofe, p_n_revision });
 
     /// <summary>p_tipo "env" o "fac"; la petición lleva el código de la dirección en /rsocdir_cod.</summary>
-    public void ActualizaDirecion(string p_empgrupo_cod, string p_emp_cod, string p_ggofetip_cod, int p_n_ofe, int p_n_revision, string p_tipo, JsonPatchOperacion[] p_peticion)
+    public void ActualizaDireccion(string p_empgrupo_cod, string p_emp_cod, string p_ggofetip_cod, int p_n_ofe, int p_n_revision, string p_tipo, JsonPatchOperacion[] p_peticion)
     {
         string v_columna = p_tipo switch { "env" => "rscodir_env", "fac" => "rsocdir_fac", _ => throw new ParametrosIncorrectosException($"Tipo de dirección desconocido: {p_tipo}.") };
         foreach (JsonPatchOperacion v_operacion in p_peticion ?? []) Columna(v_operacion.Path.TrimStart('/'), ["rsocdir_cod"]);
