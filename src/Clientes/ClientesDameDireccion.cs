@@ -11,7 +11,7 @@ using Dalrazo.CasosDeUso.Atributos;
 using Dalrazo.CasosDeUso.Excepciones;
 using Dalrazo.Salesforce.Api.CasosDeUso.Abstracciones.Clientes;
 using Dalrazo.Salesforce.Api.Repositorios.Abstracciones;
-using AbstraccionesClientesObtiene = Dalrazo.Salesforce.Api.CasosDeUso.Abstracciones.Clientes.IClientesDameDireccion;
+using AbstraccionesClientesDameDireccion = Dalrazo.Salesforce.Api.CasosDeUso.Abstracciones.Clientes.IClientesDameDireccion;
 using AbstraccionesRepositorioClientes = Dalrazo.Salesforce.Api.Repositorios.Abstracciones.IRepositorioDeClientes;
 
 namespace Dalrazo.Salesforce.Api.CasosDeUso.Clientes
@@ -20,8 +20,8 @@ namespace Dalrazo.Salesforce.Api.CasosDeUso.Clientes
     /// The attribute ties this class to the interface it implements and gives it a scoped service
     /// lifetime.
     /// </summary>
-    [CasoDeUso(typeof(AbstraccionesClientesObtiene), ServiceLifetime.Scoped)]
-    public class ClientesDameDireccion : AbstraccionesClientesObtiene
+    [CasoDeUso(typeof(AbstraccionesClientesDameDireccion), ServiceLifetime.Scoped)]
+    public class ClientesDameDireccion : AbstraccionesClientesDameDireccion
     {
         private readonly IUnidadDeTrabajo unidadDeTrabajo;
         private readonly AbstraccionesRepositorioClientes repositorio;
@@ -36,27 +36,27 @@ namespace Dalrazo.Salesforce.Api.CasosDeUso.Clientes
             repositorio = p_repositorio;
         }
 
-        public AbstraccionesClientesObtiene.ClientesDameDireccionRespuestaOkDireccion
+        public AbstraccionesClientesDameDireccion.ClientesDameDireccionRespuestaOkDireccion
             Ejecuta(
             string p_empgrupo_cod,
             int p_ggclipr_cod,
-            AbstraccionesClientesObtiene.Tipo p_tipo
+            AbstraccionesClientesDameDireccion.Tipo p_tipo
         )
         {
             // The kind switch is inside the lambda, so an unsupported requested kind throws
             // NotSupportedException only when the unit of work invokes the lambda, before the
             // repository call is made; for example Tipo.Envio becomes DireccionDeEnvio.
-            var clientesObtienesDireccion = unidadDeTrabajo.Ejecuta(() => repositorio.DameDireccion
+            var direccion = unidadDeTrabajo.Ejecuta(() => repositorio.DameDireccion
             (
                 p_empgrupo_cod,
                 p_ggclipr_cod,
                 p_tipo switch
                 {
-                    AbstraccionesClientesObtiene.Tipo.Principal => AbstraccionesRepositorioClientes
+                    AbstraccionesClientesDameDireccion.Tipo.Principal => AbstraccionesRepositorioClientes
                         .Direccion.TipoDireccion.PrincipalClienteSumi,
-                    AbstraccionesClientesObtiene.Tipo.Suministro => AbstraccionesRepositorioClientes
+                    AbstraccionesClientesDameDireccion.Tipo.Suministro => AbstraccionesRepositorioClientes
                         .Direccion.TipoDireccion.SuministroCliente,
-                    AbstraccionesClientesObtiene.Tipo.Envio => AbstraccionesRepositorioClientes
+                    AbstraccionesClientesDameDireccion.Tipo.Envio => AbstraccionesRepositorioClientes
                         .Direccion.TipoDireccion.DireccionDeEnvio,
                     _ => throw new System.NotSupportedException()
                 }
@@ -64,27 +64,27 @@ namespace Dalrazo.Salesforce.Api.CasosDeUso.Clientes
 
             // A null read means no address of that kind exists for that group code and customer
             // code, and it surfaces as NoExisteException rather than an empty reply.
-            if (clientesObtienesDireccion == null)
+            if (direccion == null)
                 throw new NoExisteException();
 
-            string direccionSF_id = clientesObtienesDireccion.Sf_rsocdir;
+            string direccionSF_id = direccion.Sf_rsocdir;
 
             // The reply type comes from the stored record, not from the request, and covers five
             // stored kinds, including the two receipt kinds that this method never requests; any
             // other stored value throws NotImplementedException.
-            AbstraccionesClientesObtiene.ClientesDameDireccionRespuestaOkDireccion.TipoDireccion tipoDeDireccionRevuelta =
-                clientesObtienesDireccion.Tipo switch
+            AbstraccionesClientesDameDireccion.ClientesDameDireccionRespuestaOkDireccion.TipoDireccion tipoDeDireccionDevuelta =
+                direccion.Tipo switch
             {
                 AbstraccionesRepositorioClientes.Direccion.TipoDireccion.PrincipalClienteSumi =>
-                    AbstraccionesClientesObtiene.ClientesDameDireccionRespuestaOkDireccion.TipoDireccion.Principal,
+                    AbstraccionesClientesDameDireccion.ClientesDameDireccionRespuestaOkDireccion.TipoDireccion.Principal,
                 AbstraccionesRepositorioClientes.Direccion.TipoDireccion.SuministroCliente =>
-                    AbstraccionesClientesObtiene.ClientesDameDireccionRespuestaOkDireccion.TipoDireccion.Suministro,
+                    AbstraccionesClientesDameDireccion.ClientesDameDireccionRespuestaOkDireccion.TipoDireccion.Suministro,
                 AbstraccionesRepositorioClientes.Direccion.TipoDireccion.DireccionDeEnvio =>
-                    AbstraccionesClientesObtiene.ClientesDameDireccionRespuestaOkDireccion.TipoDireccion.Envio,
+                    AbstraccionesClientesDameDireccion.ClientesDameDireccionRespuestaOkDireccion.TipoDireccion.Envio,
                 AbstraccionesRepositorioClientes.Direccion.TipoDireccion.CobroRecibosCliente =>
-                    AbstraccionesClientesObtiene.ClientesDameDireccionRespuestaOkDireccion.TipoDireccion.CobroRecibosCliente,
+                    AbstraccionesClientesDameDireccion.ClientesDameDireccionRespuestaOkDireccion.TipoDireccion.CobroRecibosCliente,
                 AbstraccionesRepositorioClientes.Direccion.TipoDireccion.PagoRecibosCliente =>
-                    AbstraccionesClientesObtiene.ClientesDameDireccionRespuestaOkDireccion.TipoDireccion.PagoRecibosCliente,
+                    AbstraccionesClientesDameDireccion.ClientesDameDireccionRespuestaOkDireccion.TipoDireccion.PagoRecibosCliente,
 
                 _ => throw new System.NotImplementedException()
             };
@@ -92,22 +92,22 @@ namespace Dalrazo.Salesforce.Api.CasosDeUso.Clientes
             // The arguments are positional, so their order must match the reply record's parameter
             // list; Sf_rsocdir goes first as the reply's identifier, and the remaining stored
             // fields pass through unchanged.
-            return new AbstraccionesClientesObtiene.ClientesDameDireccionRespuestaOkDireccion
+            return new AbstraccionesClientesDameDireccion.ClientesDameDireccionRespuestaOkDireccion
             (
                 direccionSF_id,
-                tipoDeDireccionRevuelta,
-                clientesObtienesDireccion.Rsocdir_cod,
-                clientesObtienesDireccion.Rscodir_nom,
-                clientesObtienesDireccion.Dir,
-                clientesObtienesDireccion.Cod_postal,
-                clientesObtienesDireccion.Iso_cod,
-                clientesObtienesDireccion.Provi_cod,
-                clientesObtienesDireccion.Poblac_cod,
-                clientesObtienesDireccion.Poblac_nom,
-                clientesObtienesDireccion.Telefonos,
-                clientesObtienesDireccion.Telefax,
-                clientesObtienesDireccion.E_mail,
-                clientesObtienesDireccion.Ggmenvio_cod
+                tipoDeDireccionDevuelta,
+                direccion.Rsocdir_cod,
+                direccion.Rscodir_nom,
+                direccion.Dir,
+                direccion.Cod_postal,
+                direccion.Iso_cod,
+                direccion.Provi_cod,
+                direccion.Poblac_cod,
+                direccion.Poblac_nom,
+                direccion.Telefonos,
+                direccion.Telefax,
+                direccion.E_mail,
+                direccion.Ggmenvio_cod
             );
         }
     }

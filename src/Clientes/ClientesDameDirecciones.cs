@@ -64,7 +64,7 @@ namespace Dalrazo.Salesforce.Api.CasosDeUso.Clientes
             Condicion p_filtros, Ordenacion p_orden, Int32? p_pagina, Int32? p_elementos)
         {
             // Recupera las direcciones.
-            IClientesDameDirecciones.ClientesDameDireccionesRespuestaOkDireccion[] acceso = unidadDeTrabajo.Ejecuta(() =>
+            IClientesDameDirecciones.ClientesDameDireccionesRespuestaOkDireccion[] direcciones = unidadDeTrabajo.Ejecuta(() =>
             {
                 // Busca las direcciones del cliente.
                 return repositorio.DameDirecciones(p_empgrupo_cod, p_ggclipr_cod, p_filtros, p_orden, p_pagina, p_elementos).Select(p => new IClientesDameDirecciones.ClientesDameDireccionesRespuestaOkDireccion
@@ -105,7 +105,7 @@ namespace Dalrazo.Salesforce.Api.CasosDeUso.Clientes
             // five repository address kinds one to one onto the response kinds of the same name.
             // Any other value throws NotImplementedException inside the delegate, so a single
             // unknown row fails the whole call and no partial list is returned.
-            return acceso;
+            return direcciones;
         }
     }
 }
