@@ -85,7 +85,7 @@ namespace Dalrazo.Salesforce.Api.CasosDeUso.Clientes
                     default:
                         throw new NotSupportedException();
                 }
-                int clientePk = this.repositorio.CreaCliente
+                return this.repositorio.CreaCliente
                 (
                     p_empgrupo_cod,
                     p_emp_cod,
@@ -122,7 +122,6 @@ namespace Dalrazo.Salesforce.Api.CasosDeUso.Clientes
                     p_ggcliclasi,
                     p_ggcliprobs
                 );
-                return clientePk;
             });
             return new IClientesCrea.ClientesCreaRespuestaCreadoCliente(clientePk);
         }

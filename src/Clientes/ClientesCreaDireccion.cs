@@ -56,8 +56,7 @@ namespace Dalrazo.Salesforce.Api.CasosDeUso.Clientes
                         throw new NotSupportedException();
                 }
 
-                string codigo = this.repositorio.CreaDireccion(p_empgrupo_cod, p_emp_cod, p_ggclipr_cod, p_tipo.ValorEnum(), p_rscodir_nom, p_dir, p_cod_postal, p_iso_cod, p_provi_cod, p_poblac_cod, p_poblac_nom, p_telefonos, p_telefax, p_e_mail, p_ggmenvio_cod);
-                return codigo;
+                return this.repositorio.CreaDireccion(p_empgrupo_cod, p_emp_cod, p_ggclipr_cod, p_tipo.ValorEnum(), p_rscodir_nom, p_dir, p_cod_postal, p_iso_cod, p_provi_cod, p_poblac_cod, p_poblac_nom, p_telefonos, p_telefax, p_e_mail, p_ggmenvio_cod);
             });
             return new IClientesCreaDireccion.ClientesCreaDireccionRespuestaCreadoDireccion(codigo);
         }

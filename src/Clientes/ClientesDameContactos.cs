@@ -24,7 +24,7 @@ namespace Dalrazo.Salesforce.Api.CasosDeUso.Clientes
         ///<inheritdoc/>
         public IClientesDameContactos.ClientesDameContactosRespuestaOkContacto[] Ejecuta(string p_empgrupo_cod, int p_ggclipr_cod, Condicion? p_filtros, Ordenacion? p_orden, int? p_pagina, int? p_elementos)
         {
-            var contactos = this.unidadDeTrabajo.Ejecuta(() => this.repositorio.DameContactos(p_empgrupo_cod, p_ggclipr_cod, p_filtros, p_orden, p_pagina, p_elementos).Select(p => new IClientesDameContactos.ClientesDameContactosRespuestaOkContacto
+            return this.unidadDeTrabajo.Ejecuta(() => this.repositorio.DameContactos(p_empgrupo_cod, p_ggclipr_cod, p_filtros, p_orden, p_pagina, p_elementos).Select(p => new IClientesDameContactos.ClientesDameContactosRespuestaOkContacto
             (
                 p.Sf_ggclicontdef,
                 p.Contactip_cod,
@@ -37,8 +37,6 @@ namespace Dalrazo.Salesforce.Api.CasosDeUso.Clientes
                 p.Rsocdir_cod,
                 null
             )).ToArray());
-
-            return contactos;
         }
     };
 };

@@ -67,8 +67,6 @@ namespace Dalrazo.Salesforce.Api.CasosDeUso.Clientes
             if (direccion == null)
                 throw new NoExisteException();
 
-            string direccionSF_id = direccion.Sf_rsocdir;
-
             // The reply type comes from the stored record, not from the request, and covers five
             // stored kinds, including the two receipt kinds that this method never requests; any
             // other stored value throws NotImplementedException.
@@ -94,7 +92,7 @@ namespace Dalrazo.Salesforce.Api.CasosDeUso.Clientes
             // fields pass through unchanged.
             return new AbstraccionesClientesDameDireccion.ClientesDameDireccionRespuestaOkDireccion
             (
-                direccionSF_id,
+                direccion.Sf_rsocdir,
                 tipoDeDireccionDevuelta,
                 direccion.Rsocdir_cod,
                 direccion.Rscodir_nom,

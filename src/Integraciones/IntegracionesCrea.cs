@@ -32,7 +32,6 @@ namespace Dalrazo.Salesforce.Api.CasosDeUso.Integraciones
       IIntegrador.Resultado[] v_resultado = await integrador.IntegraAsync(opciones.Evento ?? "SALESFORCE");
       return v_resultado.Select(p =>
       {
-        long v_sec = p.N_sec;
         IIntegracionesCrea.Integracion.IntegracionEstado v_estado = p.Estado switch
         {
           IIntegrador.Estado.Ok => IIntegracionesCrea.Integracion.IntegracionEstado.Ok,
@@ -40,7 +39,7 @@ namespace Dalrazo.Salesforce.Api.CasosDeUso.Integraciones
           IIntegrador.Estado.Error => IIntegracionesCrea.Integracion.IntegracionEstado.Error,
           _ => throw new NotSupportedException()
         };
-        return new IIntegracionesCrea.Integracion(v_sec, v_estado, p.Fecha, p.Observaciones);
+        return new IIntegracionesCrea.Integracion(p.N_sec, v_estado, p.Fecha, p.Observaciones);
       }).ToArray();
     }
   }

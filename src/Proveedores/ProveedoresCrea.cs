@@ -33,8 +33,7 @@ public class ProveedoresCrea : IProveedoresCrea
                 case IRepositorioDeProveedores.VerificacionCodigoSf.YaExiste: throw new ParametrosIncorrectosException();
                 default: throw new NotSupportedException();
             }
-            int gv_clientes_cod = this.repositorio.CreaProveedor(p_empgrupo_cod, p_emp_cod, p_sf_ggclipr, p_ggclipr_nom, p_rsocial_cod, p_web, p_portes_pd, p_albval_sn, p_detaliva_sn, p_tipfactalb, p_gvfacnivel_cod, p_n_copfactu, p_n_copfaccli, p_f_alta, p_f_baja, p_ncodprove, p_ggmenvio_cod, p_ggvehiculo_cod, p_monedas_cod, p_ggestado_cod, p_central_cod, p_gatariftip_def, p_idiomas_cod, p_gvagente_cod, p_ggclipr_fac, p_gaunitip_pr, p_factutipo_cod, p_ggalbtip_cod, p_ggfacagrup_cod, p_modo_firma_fact, p_rsocial_nom, p_ggcliclasi, p_ggcliprobs);
-            return gv_clientes_cod;
+            return this.repositorio.CreaProveedor(p_empgrupo_cod, p_emp_cod, p_sf_ggclipr, p_ggclipr_nom, p_rsocial_cod, p_web, p_portes_pd, p_albval_sn, p_detaliva_sn, p_tipfactalb, p_gvfacnivel_cod, p_n_copfactu, p_n_copfaccli, p_f_alta, p_f_baja, p_ncodprove, p_ggmenvio_cod, p_ggvehiculo_cod, p_monedas_cod, p_ggestado_cod, p_central_cod, p_gatariftip_def, p_idiomas_cod, p_gvagente_cod, p_ggclipr_fac, p_gaunitip_pr, p_factutipo_cod, p_ggalbtip_cod, p_ggfacagrup_cod, p_modo_firma_fact, p_rsocial_nom, p_ggcliclasi, p_ggcliprobs);
         });
         return new IProveedoresCrea.ProveedoresCreaRespuestaCreadoProveedor(respuesta);
     }

@@ -28,8 +28,7 @@ public class ProveedoresCreaDireccion : IProveedoresCreaDireccion
                 case IRepositorioDeProveedores.VerificacionDatos.NoExiste: throw new NoExisteException();
                 default: throw new NotSupportedException();
             }
-            string rsocdir_cod_cre = this.repositorio.CreaDireccion(p_empgrupo_cod, p_emp_cod, p_ggclipr_cod, Enumeradores.ValorEnum(p_tipo), p_rscodir_nom, p_dir, p_cod_postal, p_paises_cod, p_provi_cod, p_poblac_cod, p_poblac_nom, p_telefonos, p_telefax, p_e_mail, p_ggmenvio_cod);
-            return rsocdir_cod_cre;
+            return this.repositorio.CreaDireccion(p_empgrupo_cod, p_emp_cod, p_ggclipr_cod, Enumeradores.ValorEnum(p_tipo), p_rscodir_nom, p_dir, p_cod_postal, p_paises_cod, p_provi_cod, p_poblac_cod, p_poblac_nom, p_telefonos, p_telefax, p_e_mail, p_ggmenvio_cod);
         });
         return new IProveedoresCreaDireccion.ProveedoresCreaDireccionRespuestaCreadoDireccion(respuesta);
     }

@@ -20,7 +20,6 @@ public class ProveedoresDameContactos : IProveedoresDameContactos
     }
 
     public IProveedoresDameContactos.ProveedoresDameContactosRespuestaOkContacto[] Ejecuta(string p_empgrupo_cod, int p_ggclipr_cod, Condicion p_filtros, Ordenacion p_orden, int? p_pagina, int? p_elementos) {
-        IProveedoresDameContactos.ProveedoresDameContactosRespuestaOkContacto[] respuesta = this.unidadDeTrabajo.Ejecuta(() => repositorio.DameContactos(p_empgrupo_cod, p_ggclipr_cod, p_filtros, p_orden, p_pagina, p_elementos).Select(p => new IProveedoresDameContactos.ProveedoresDameContactosRespuestaOkContacto(p.Sf_ggclicontdef, p.Contactip_cod, p.Nombre, p.Telefonos, p.Telefax, p.Email, p.Comentario, p.Telefmovil, p.Rsocdir_cod,null)).ToArray());
-        return respuesta;
+        return this.unidadDeTrabajo.Ejecuta(() => repositorio.DameContactos(p_empgrupo_cod, p_ggclipr_cod, p_filtros, p_orden, p_pagina, p_elementos).Select(p => new IProveedoresDameContactos.ProveedoresDameContactosRespuestaOkContacto(p.Sf_ggclicontdef, p.Contactip_cod, p.Nombre, p.Telefonos, p.Telefax, p.Email, p.Comentario, p.Telefmovil, p.Rsocdir_cod,null)).ToArray());
     }
 }

@@ -26,7 +26,7 @@ public class ProveedoresDameDirecciones : IProveedoresDameDirecciones
 
     public ProveedoresDameDireccionesRespuestaOkDireccion[] Ejecuta(string p_empgrupo_cod, int p_ggclipr_cod, Condicion p_filtros, Ordenacion p_orden, int? p_pagina, int? p_elementos)
     {
-        var resultado = unidadDeTrabajo.Ejecuta(() => repositorio.DameDirecciones(p_empgrupo_cod, p_ggclipr_cod, p_filtros, p_orden, p_pagina, p_elementos)
+        return unidadDeTrabajo.Ejecuta(() => repositorio.DameDirecciones(p_empgrupo_cod, p_ggclipr_cod, p_filtros, p_orden, p_pagina, p_elementos)
             .Select(p => new ProveedoresDameDireccionesRespuestaOkDireccion(p.Tipo switch
             {
                 IRepositorioDeProveedores.Direccion.TipoDireccion.Envio => ProveedoresDameDireccionesRespuestaOkDireccion.TipoDireccion.Envio,
@@ -37,7 +37,5 @@ public class ProveedoresDameDirecciones : IProveedoresDameDirecciones
                 _ => throw new NotImplementedException(),
             }, p.Rsocdir_cod, p.Rscodir_nom, p.Dir, p.Cod_postal, p.Iso_cod, p.Provi_cod, p.Poblac_cod, p.Poblac_nom, p.Telefonos, p.Telefax, p.E_mail, p.Ggmenvio_cod))
             .ToArray());
-
-        return resultado;
     }
 }

@@ -27,9 +27,7 @@ public class ProveedoresDameLista : IProveedoresDameLista
 
     public ProveedoresDameListaRespuestaOkProveedor[] Ejecuta(string p_empgrupo_cod, string p_emp_cod, Condicion p_filtros, Ordenacion p_orden, int? p_pagina, int? p_elementos)
     {
-        var resultado = unidadDeTrabajo.Ejecuta(() => repositorio.DameProveedores(p_empgrupo_cod, p_emp_cod, p_filtros, p_orden, p_pagina, p_elementos).Select(MapeaProveedor).ToArray());
-
-        return resultado;
+        return unidadDeTrabajo.Ejecuta(() => repositorio.DameProveedores(p_empgrupo_cod, p_emp_cod, p_filtros, p_orden, p_pagina, p_elementos).Select(MapeaProveedor).ToArray());
     }
 
     private static ProveedoresDameListaRespuestaOkProveedor MapeaProveedor(Proveedor p_proveedor)

@@ -38,9 +38,7 @@ public class RsocialesCreaDireccion : IRsocialesCreaDireccion
                     throw new NotSupportedException();
             }
 
-            string resultado=repositorio.CreaDireccion(p_rsocial_cod, p_sf_rsocdir, p_rscodir_nom, p_dir, p_cod_postal, p_iso_cod, p_provi_cod, p_poblac_cod, p_poblac_nom, p_telefonos, p_telefax, p_e_mail, p_ggmenvio_cod);
-
-            return resultado;
+            return repositorio.CreaDireccion(p_rsocial_cod, p_sf_rsocdir, p_rscodir_nom, p_dir, p_cod_postal, p_iso_cod, p_provi_cod, p_poblac_cod, p_poblac_nom, p_telefonos, p_telefax, p_e_mail, p_ggmenvio_cod);
         });
 
         return new IRsocialesCreaDireccion.RsocialesCreaDireccionesRespuestaCreadoDireccion(id);

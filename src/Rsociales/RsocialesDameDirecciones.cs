@@ -22,7 +22,7 @@ public class RsocialesDameDirecciones : IRsocialesDameDirecciones
 
     public IRsocialesDameDirecciones.RsocialesDameDireccionesRespuestaOkDireccion[] Ejecuta(string p_rsocial_cod, Condicion? p_filtros, Ordenacion? p_orden, int? p_pagina, int? p_elementos)
     {
-        IRsocialesDameDirecciones.RsocialesDameDireccionesRespuestaOkDireccion[] direccion = unidadDeTrabajo.Ejecuta(() =>
+        return unidadDeTrabajo.Ejecuta(() =>
         {
             switch (repositorio.VerificaRsocial(p_rsocial_cod))
             {
@@ -40,8 +40,6 @@ public class RsocialesDameDirecciones : IRsocialesDameDirecciones
             }
             return repositorio.DameDirecciones(p_rsocial_cod, p_filtros, p_orden, p_pagina, p_elementos).Select(MapeaDireccion).ToArray();
         });
-
-        return direccion;
     }
 
     static IRsocialesDameDirecciones.RsocialesDameDireccionesRespuestaOkDireccion MapeaDireccion(IRepositorioDeRsocial.Direccion p_direccion)
