@@ -61,7 +61,7 @@ namespace Dalrazo.Salesforce.Api.CasosDeUso.Clientes
         /// <param name="p_elementos">Elementos.</param>
         public IClientesDameDirecciones.ClientesDameDireccionesRespuestaOkDireccion[] Ejecuta(
             string p_empgrupo_cod, int p_ggclipr_cod,
-            Condicion p_filtros, Ordenacion p_orden, Int32? p_pagina, Int32? p_elementos)
+            Condicion p_filtros, Ordenacion p_orden, int? p_pagina, int? p_elementos)
         {
             // Recupera las direcciones.
             IClientesDameDirecciones.ClientesDameDireccionesRespuestaOkDireccion[] direcciones = unidadDeTrabajo.Ejecuta(() =>

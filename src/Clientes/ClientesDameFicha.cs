@@ -52,7 +52,7 @@ namespace Dalrazo.Salesforce.Api.CasosDeUso.Clientes
         /// <param name="p_empgrupo_cod">Empresa grupo codigo.</param>
         /// <param name="p_ggclipr_cod">Ggclipr código.</param>
         /// <param name="p_emp_cod">Empresa código.</param>
-        public IClientesDameFicha.ClientesDameFichaRespuestaOkCliente Ejecuta(string p_empgrupo_cod, Int32 p_ggclipr_cod, string p_emp_cod)
+        public IClientesDameFicha.ClientesDameFichaRespuestaOkCliente Ejecuta(string p_empgrupo_cod, int p_ggclipr_cod, string p_emp_cod)
         {
             // Recupera el cliente.
             IRepositorioDeClientes.Cliente cliente = unidadDeTrabajo.Ejecuta(() =>
@@ -123,8 +123,8 @@ namespace Dalrazo.Salesforce.Api.CasosDeUso.Clientes
                 Gvfacnivel_cod: p_cliente.Gvfacnivel_cod.Value,
                 N_copfactu: p_cliente.N_copfactu,
                 N_copfaccli: p_cliente.N_copfaccli,
-                F_alta: p_cliente.F_alta ?? null,
-                F_baja: p_cliente.F_baja ?? null,
+                F_alta: p_cliente.F_alta,
+                F_baja: p_cliente.F_baja,
                 Ncodprove: p_cliente.Ncodprove,
                 Ggmenvio_cod: p_cliente.Ggmenvio_cod,
                 Ggvehiculo_cod: p_cliente.Ggvehiculo_cod,

@@ -20,7 +20,7 @@ public class ProveedoresActualiza : IProveedoresActualiza
         this.repositorio = p_repositorio;
     }
 
-    public void Ejecuta(string p_empgrupo_cod, System.Int32 p_ggclipr_cod, System.String p_emp_cod, JsonPatchOperacion[] p_peticion) {
+    public void Ejecuta(string p_empgrupo_cod, int p_ggclipr_cod, string p_emp_cod, JsonPatchOperacion[] p_peticion) {
         this.unidadDeTrabajo.Ejecuta(() => {
             IRepositorioDeProveedores.VerificacionDatos verificacionProveedor = this.repositorio.VerificaProveedor(p_empgrupo_cod, p_ggclipr_cod);
             switch (verificacionProveedor) {

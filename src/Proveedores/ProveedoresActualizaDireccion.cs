@@ -21,7 +21,7 @@ public class ProveedoresActualizaDireccion : IProveedoresActualizaDireccion
         this.repositorio = p_repositorio;
     }
 
-    public void Ejecuta(string p_empgrupo_cod, string p_emp_cod, System.Int32 p_ggclipr_cod, IProveedoresActualizaDireccion.ProveedoresActualizaDirecciontipoParametro p_tipo, JsonPatchOperacion[] p_peticion) {
+    public void Ejecuta(string p_empgrupo_cod, string p_emp_cod, int p_ggclipr_cod, IProveedoresActualizaDireccion.ProveedoresActualizaDirecciontipoParametro p_tipo, JsonPatchOperacion[] p_peticion) {
         this.unidadDeTrabajo.Ejecuta(() => {
             IRepositorioDeProveedores.VerificacionDatos verificacionProveedor = this.repositorio.VerificaProveedor(p_empgrupo_cod, p_ggclipr_cod);
             switch (verificacionProveedor) {
