@@ -7,7 +7,7 @@ using Dalrazo.Salesforce.Api.Repositorios.Abstracciones;
 
 namespace Dalrazo.Salesforce.Api.CasosDeUso.Proveedores;
 
-/// <summary>Impelementación del caso de uso: Dame un contacto.</summary>
+/// <summary>Implementación del caso de uso: Dame un contacto.</summary>
 [CasoDeUso(typeof(IProveedoresDameContacto), ServiceLifetime.Scoped)]
 public class ProveedoresDameContacto : IProveedoresDameContacto
 {

@@ -7,7 +7,7 @@ using Dalrazo.Salesforce.Api.Repositorios.Abstracciones;
 
 namespace Dalrazo.Salesforce.Api.CasosDeUso.Proveedores;
 
-/// <summary>Impelementación del caso de uso: Dame los contactos.</summary>
+/// <summary>Implementación del caso de uso: Dame los contactos.</summary>
 [CasoDeUso(typeof(IProveedoresDameContactos), ServiceLifetime.Scoped)]
 public class ProveedoresDameContactos : IProveedoresDameContactos
 {

@@ -7,7 +7,7 @@ using Dalrazo.Salesforce.Api.Repositorios.Abstracciones;
 namespace Dalrazo.Salesforce.Api.CasosDeUso.Proveedores;
 
 /// <summary>
-/// Caso de uso encargado de devolver un provedor.
+/// Caso de uso encargado de devolver un proveedor.
 /// </summary>
 [CasoDeUso(typeof(IProveedoresDameFicha), Microsoft.Extensions.DependencyInjection.ServiceLifetime.Scoped)]
 public class ProveedoresDameFicha : IProveedoresDameFicha

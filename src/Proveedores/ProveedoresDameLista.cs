@@ -10,7 +10,7 @@ using Proveedor = Dalrazo.Salesforce.Api.Repositorios.Abstracciones.IRepositorio
 namespace Dalrazo.Salesforce.Api.CasosDeUso.Proveedores;
 
 /// <summary>
-/// Caso de uso encargado de devolver un lisatdo de prodveedores.
+/// Caso de uso encargado de devolver un listado de proveedores.
 /// </summary>
 [CasoDeUso(typeof(IProveedoresDameLista), ServiceLifetime.Scoped)]
 public class ProveedoresDameLista : IProveedoresDameLista
